@@ -143,9 +143,8 @@ namespace WPFExcelReport
             exAgent.Company = strCompany;
             exAgent.strExcelFile = strExcelFile;
 
-            // Month and day are not zero-padded, so March 5 gives a shorter stamp than December
-            // 15, and some dates can yield the same text.
-            string strExportDate = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+            // Month and day are zero-padded, so each day's stamp is its own.
+            string strExportDate = System.DateTime.Now.ToString("yyyyMMdd");
             filePath0 = "Warehouse\\同缸进出仓" + strExportDate + ".xls";
             strOriExcelFileName = strExportDate;
             exAgent.CreateNewSheet(filePath0, sheetName, strOriExcelFileName);

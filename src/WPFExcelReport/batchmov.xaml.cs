@@ -13,9 +13,6 @@ using ReflectionStudio.Core;
 using ReflectionStudio.Core.Database;
 using ReflectionStudio.Core.Events;
 using ReflectionStudio.Core.Helpers;
-using ReflectionStudio.Core.Properties;
-using ReflectionStudio.Core.Dialogs;
-using ReflectionStudio.Core.ViewModel;
 
 
 namespace WPFExcelReport
@@ -50,6 +47,7 @@ namespace WPFExcelReport
         private DataTable tableUI;
         private DataSet setANINFOR = new DataSet();
         private string LASTINVDATE;
+        private DatePicker dateChooser;
 
 
         /// <summary>
