@@ -22,7 +22,7 @@ namespace WPFExcelReport.Tests
             proxy.QueryData("INSERT INTO " + strTable + " VALUES(" + string.Join(",", dicParameter.Keys.Select(k => ":" + k)) + ")", dicParameter);
         }
 
-        // One movement of a roll.
+        // One movement of a roll; rolls enter the batch by their entry date, not the movement's.
         private static void Move(IntexReptServBLClient proxy, string strRoll, string strType, string strCode,
             string strMtr, string strDate, string strOrder, string strLB)
         {
@@ -41,10 +41,10 @@ namespace WPFExcelReport.Tests
                 Insert(proxy, "WBBST", "00", "R1", roll[0], "001", roll[1], roll[2]);
             }
             Move(proxy, "1", "01", "", "1500", "20261205", "K1/0012/003", "");
-            Move(proxy, "2", "10", "", "2000", "20261205", "K1/0012/003", "");
+            Move(proxy, "2", "10", "", "2000", "20261120", "K1/0012/003", "");
             Move(proxy, "3", "13", "WB15", "1000", "20261206", "K2/0001/001", "");
             Move(proxy, "4", "13", "WB99", "1000", "20261206", "K2/0001/001", "");
-            Move(proxy, "5", "01", "", "1000", "20261130", "K1/0012/003", "");
+            Move(proxy, "5", "01", "", "1000", "20261215", "K1/0012/003", "");
             Move(proxy, "6", "01", "", "1000", "20261205", "K1/0012/003", "");
             Move(proxy, "1", "20", "AV10", "1500", "20261210", "K1/0012/003", "");
             Move(proxy, "2", "21", "WB07", "2000", "20261211", "K1/0012/003", "EX");
