@@ -40,12 +40,12 @@ namespace ExcelX.ExcelLib
 
         public void Open(string strPath)
         {
-            using (FileStream stream = File.OpenRead(LocalPath(strPath)))
+            strSaveFile = LocalPath(strPath);
+            using (FileStream stream = File.OpenRead(strSaveFile))
             {
                 workbook = new HSSFWorkbook(stream);
             }
             sheet = workbook.GetSheetAt(0);
-            strSaveFile = LocalPath(strPath);
         }
 
         /// <summary>
@@ -55,8 +55,9 @@ namespace ExcelX.ExcelLib
         public void CreateNewSheet(string strFile, string sheetName, string newSheetName)
         {
             sheet = workbook.CloneSheet(workbook.GetSheetIndex(sheetName));
-            workbook.SetSheetName(workbook.GetSheetIndex(sheet), newSheetName);
-            workbook.SetActiveSheet(workbook.GetSheetIndex(sheet));
+            int intSheetIndex = workbook.GetSheetIndex(sheet);
+            workbook.SetSheetName(intSheetIndex, newSheetName);
+            workbook.SetActiveSheet(intSheetIndex);
             strSaveFile = LocalPath(strFile);
         }
 
