@@ -93,9 +93,10 @@ namespace WPFExcelReport
             }
             catch (Exception exp)
             {
-                // Any failure, such as a missing table or column, is only traced; cells written
-                // before it stay in the sheet.
+                // Any failure, such as a missing table or column, is traced and passed on, so the
+                // partly filled sheet is not saved or printed.
                 Tracer.Error(exp.StackTrace, exp);
+                throw;
             }
         }
 

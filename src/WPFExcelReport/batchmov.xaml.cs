@@ -428,6 +428,7 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
             return set4Return;
         }
@@ -504,6 +505,7 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
             return set4Return;
         }
