@@ -90,7 +90,7 @@ namespace WPFExcelReport
                 tableUI.Columns.Add("WBENTDATE", typeof(string));
 
                 // The default range runs from today to today. Only the month is padded for
-                // display, because btnQuery_Click pads the month and day again anyway.
+                // display, because btnQuery_Click pads the month and day anyway.
                 txtBMONTH.Text = m_Data.Right("00" + DateTime.Now.Month.ToString(), 2);
                 txtBYEAR.Text = DateTime.Now.Year.ToString();
                 txtBDAY.Text =  DateTime.Now.Day.ToString();
@@ -118,20 +118,18 @@ namespace WPFExcelReport
                 // rows from the previous query into this one.
                 setUI.Clear();
                 setUI.AcceptChanges();
-                string BEYEAR = txtBYEAR.Text.ToString();
+                string BEYEAR = txtBYEAR.Text;
                 // Each part is zero-padded to two digits, so a month or day of 3 becomes 03 and
                 // the date becomes a sortable yyyyMMdd string such as 20240305. The year is not
                 // padded and must be typed with four digits.
-                string BEMONTH = m_Data.Right("00" + txtBMONTH.Text.ToString(), 2);
-                string BEDAY = m_Data.Right("00" + txtBDAY.Text.ToString(), 2);
-                string EEYEAR = txtEYEAR.Text.ToString();
-                string EEMONTH = m_Data.Right("00" + txtEMONTH.Text.ToString(), 2);
-                string EEDAY = m_Data.Right("00" + txtEDAY.Text.ToString(), 2);
+                string BEMONTH = m_Data.Right("00" + txtBMONTH.Text, 2);
+                string BEDAY = m_Data.Right("00" + txtBDAY.Text, 2);
+                string EEYEAR = txtEYEAR.Text;
+                string EEMONTH = m_Data.Right("00" + txtEMONTH.Text, 2);
+                string EEDAY = m_Data.Right("00" + txtEDAY.Text, 2);
 
-                // The month and day are already two digits at this point, so padding them again
-                // does not change them.
-                string BEDATE = BEYEAR + m_Data.Right("00" + BEMONTH, 2) + m_Data.Right("00" + BEDAY.ToString(), 2);
-                string EEDATE = EEYEAR + m_Data.Right("00" + EEMONTH, 2) + m_Data.Right("00" + EEDAY.ToString(), 2);
+                string BEDATE = BEYEAR + BEMONTH + BEDAY;
+                string EEDATE = EEYEAR + EEMONTH + EEDAY;
 
                 // dwUI is created in Window_Loaded, so a query run before the control has loaded
                 // fails here and the exception is only traced.
