@@ -136,8 +136,7 @@ namespace WPFExcelReport
                 dwUI["WBSRTDATE"] = BEDATE;
                 dwUI["WBENTDATE"] = EEDATE;
  
-                string tmpBatchNO = txtBATCHNO.Text.ToUpper();
-                dwUI["BATCHNO"] = tmpBatchNO;
+                dwUI["BATCHNO"] = txtBATCHNO.Text.ToUpper();
 
                 m_Data.flagRegenerateLastMonthData = this.flagRegenerateLastMonthData;
                 using (new LongOperation(this, "读取符合条件的记录"))
@@ -192,8 +191,7 @@ namespace WPFExcelReport
         {
             try
             {
-                string PrintType = "JustExcel";
-                GenerateReport(PrintType);
+                GenerateReport("JustExcel");
             }
             catch (Exception ex)
             {
@@ -205,14 +203,12 @@ namespace WPFExcelReport
 
         private void btnPrint_Click(object sender, RoutedEventArgs e)
         {
-            string PrintType = "DirectPrint";
-            GenerateReport(PrintType);
+            GenerateReport("DirectPrint");
         }
 
         private void btnPrintPreview_Click(object sender, RoutedEventArgs e)
         {
-            string PrintType = "OpenExcel";
-            GenerateReport(PrintType);
+            GenerateReport("OpenExcel");
         }
         public void GenerateReport(string PrintType)
         {
@@ -244,8 +240,6 @@ namespace WPFExcelReport
 
         private void txt_KeyDown(object sender, KeyEventArgs e)
         {
-             TextBox txt = sender as TextBox;
-           
         }
         private void btnRegenerateLastInv_Click(object sender, RoutedEventArgs e)
         {
@@ -623,21 +617,17 @@ namespace WPFExcelReport
         /// </summary>
         public DataSet BuildBATCH(DataRow dwUI)
         {
-            string s = "查询完成";
             DataSet dsReturn = new DataSet();
-            DataSet set4Return = new DataSet();
              
             
             try
             {
                 EventDispatcher.Instance.RaiseStatus("查询开始", StatusEventType.Start);
-                set4Return = GetIncomeData(dwUI);
+                GetIncomeData(dwUI);
                 // GetIncomeData and GetIssueData both fill and return the same instance field
                 // set4Return, so the second call returns a set that already holds INCOMEDATA and
-                // ISSUEDATA; the local set4Return declared above is only a holder for that
-                // reference.
-                set4Return = GetIssueData(dwUI);
-                dsReturn.Merge(set4Return);
+                // ISSUEDATA.
+                dsReturn.Merge(GetIssueData(dwUI));
                 EventDispatcher.Instance.RaiseStatus("查询完成", StatusEventType.End);
             }
             catch (Exception ex)
