@@ -52,7 +52,7 @@ namespace WPFExcelReport
         /// Received rows start at xStart, yStart; issued rows always start at row 4, column 9,
         /// whatever the arguments, so the two blocks sit side by side.
         /// </summary>
-        public void FillInExcelData(ArrayList columns, DataSet setSoruce, int xStart = 2, int yStart = 1)
+        public void FillInExcelData(ArrayList columns, DataSet setSource, int xStart = 2, int yStart = 1)
         {
             try
             {
@@ -60,7 +60,7 @@ namespace WPFExcelReport
                 // issued rows.
                 int intRowIndex = xStart;
                 int intColumnIndex = yStart;
-                DataTable dtblData = setSoruce.Tables["INCOMEDATA"];
+                DataTable dtblData = setSource.Tables["INCOMEDATA"];
 
                 foreach (DataRow row in dtblData.Rows)
                 {
@@ -77,7 +77,7 @@ namespace WPFExcelReport
                 // Issued rows restart at row 4 rather than continuing after received rows.
                 intRowIndex = 4;
                 yStart = 9;
-                dtblData = setSoruce.Tables["ISSUEDATA"];
+                dtblData = setSource.Tables["ISSUEDATA"];
 
                 foreach (DataRow row in dtblData.Rows)
                 {

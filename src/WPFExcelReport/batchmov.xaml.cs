@@ -355,14 +355,14 @@ namespace WPFExcelReport
         /// <summary>
         /// 查询进入同缸的所有布卷清单。
         /// </summary>
-        public DataSet GetIncomeData(DataRow dwABPOS)
+        public DataSet GetIncomeData(DataRow dwUI)
         {
 
             DataSet dsReturn = new DataSet();
             DataTable dtReturn = null;
-            string BEGINDATE = dwABPOS["WBSRTDATE"].ToString().Trim();
-            string ENDDATE = dwABPOS["WBENTDATE"].ToString().Trim();
-            string BATCHNO = dwABPOS["BATCHNO"].ToString().Trim();
+            string BEGINDATE = dwUI["WBSRTDATE"].ToString().Trim();
+            string ENDDATE = dwUI["WBENTDATE"].ToString().Trim();
+            string BATCHNO = dwUI["BATCHNO"].ToString().Trim();
              
             try
             {
@@ -427,13 +427,13 @@ namespace WPFExcelReport
         /// <summary>
         /// 查询同缸发出的所有布卷清单。
         /// </summary>
-        public DataSet GetIssueData(DataRow dwABPOS)
+        public DataSet GetIssueData(DataRow dwUI)
         {
             DataSet dsReturn = new DataSet();
             DataTable dtReturn = null;
-            string BEGINDATE = dwABPOS["WBSRTDATE"].ToString().Trim();
-            string ENDDATE = dwABPOS["WBENTDATE"].ToString().Trim();
-            string BATCHNO = dwABPOS["BATCHNO"].ToString().Trim();
+            string BEGINDATE = dwUI["WBSRTDATE"].ToString().Trim();
+            string ENDDATE = dwUI["WBENTDATE"].ToString().Trim();
+            string BATCHNO = dwUI["BATCHNO"].ToString().Trim();
 
             try
             {
