@@ -74,10 +74,8 @@ namespace WPFExcelReport
                 OracleDB = (OracleConnection)dicParamater["OracleDB"];
                 proxy = (IntexReptServBLClient)dicParamater["proxy"];
                 orlReadCommand = OracleDB.CreateCommand();
-                // Together with the AUFKRS, AUFLFD and AUFPOS fields, the fixed values 01/10/13
-                // and the codes AV10, WB07 and WB15 this command is set up once here, but
-                // GetABFOLGE and GetABAUFM replace orlReadCommand with a fresh command on every
-                // call.
+                // This command is set up once here and no query uses it: GetABFOLGE and GetABAUFM
+                // build a fresh orlReadCommand of BATCHMOVData's own on every call.
                 orlReadCommand.Parameters.Add("OrdNum", OracleType.NVarChar).Value ="";
 
                 m_Data = new BATCHMOVData();
