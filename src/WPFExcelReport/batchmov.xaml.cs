@@ -75,7 +75,7 @@ namespace WPFExcelReport
                 proxy = (IntexReptServBLClient)dicParamater["proxy"];
                 orlReadCommand = OracleDB.CreateCommand();
                 // This command is set up once here and no query uses it: GetABFOLGE and GetABAUFM
-                // build a fresh orlReadCommand of BATCHMOVData's own on every call.
+                // build a fresh command in BATCHMOVData's own orlReadCommand on every call.
                 orlReadCommand.Parameters.Add("OrdNum", OracleType.NVarChar).Value ="";
 
                 m_Data = new BATCHMOVData();
