@@ -587,10 +587,10 @@ namespace WPFExcelReport
                   
                 if (dsResult.Tables.Count > 0)
                 {
-                    dsResult.Tables[0].TableName = "ABAUFM";
+                    dsResult.Tables[0].TableName = TableName;
                    
 
-                    foreach (DataRow dw in dsResult.Tables["ABAUFM"].Rows)
+                    foreach (DataRow dw in dsResult.Tables[TableName].Rows)
                     {
                         // A row whose ABADIAUFKRS is exactly two spaces is skipped, so ORDERNO
                         // keeps the order number built by the roll query and is replaced only by a
